@@ -1,5 +1,4 @@
 using CustomPhone;
-using CustomPhone.Translator;
 using Il2CppScheduleOne.Employees;
 using Il2CppScheduleOne.GameTime;
 using Il2CppScheduleOne.DevUtilities;
