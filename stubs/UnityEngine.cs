@@ -64,8 +64,6 @@ public sealed class GameObject : Object
     internal List<Component> components = new();
     bool activeSelf = true;
 
-    public GameObject() : this("New Game Object") { }
-
     public GameObject(string name)
     {
         this.name = name;
