@@ -85,7 +85,7 @@ public static class Host
         return false;
     }
 
-    static Employee Employee(string firstName) => Object.FindObjectOfType<EmployeeManager>().AllEmployees.Find(e => e.name == firstName);
+    public static Employee Employee(string firstName) => Object.FindObjectOfType<EmployeeManager>().AllEmployees.Find(e => e.name == firstName);
 
     static string PathOf(Transform t) => t.parent is null ? t.name : PathOf(t.parent) + "/" + t.name;
 

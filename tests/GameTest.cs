@@ -1,4 +1,3 @@
-using Il2CppScheduleOne.Employees;
 using Il2CppScheduleOne.Money;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,8 +46,6 @@ public abstract class GameTest : IDisposable
     }
 
     protected static float Cash => Object.FindObjectOfType<MoneyManager>().cashBalance;
-
-    protected static Employee Staff(string name) => Object.FindObjectOfType<EmployeeManager>().AllEmployees.Find(e => e.name == name);
 
     protected string Settings => File.ReadAllText(Path.Combine(folder, "UserData", "WagesManagerConfig.cfg"));
 

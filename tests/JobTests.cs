@@ -70,7 +70,7 @@ public class JobTests : GameTest
         Run(Farm);
         var printed = Run("tap Wages Manager", "tap Pay all wages");
         Assert.Equal(350f, Cash);
-        Assert.True(Staff("Jane").PaidForToday && Staff("John").PaidForToday && Staff("Mia").PaidForToday);
+        Assert.True(Host.Employee("Jane").PaidForToday && Host.Employee("John").PaidForToday && Host.Employee("Mia").PaidForToday);
         Assert.Contains("game: notification \"Wages\" \"Paid all wages\"", printed);
         Assert.Equal("Total wages for today: $0", Texts(Home).TakeLast(4).First());
     }
@@ -81,8 +81,8 @@ public class JobTests : GameTest
         Run(Farm);
         Run("tap Wages Manager", "tap RowBarn/PayWagesButton");
         Assert.Equal(500f, Cash);
-        Assert.True(Staff("Jane").PaidForToday && Staff("John").PaidForToday);
-        Assert.False(Staff("Mia").PaidForToday);
+        Assert.True(Host.Employee("Jane").PaidForToday && Host.Employee("John").PaidForToday);
+        Assert.False(Host.Employee("Mia").PaidForToday);
         Assert.Equal("$0", Texts(Home + "/LocationRows/RowBarn")[1]);
     }
 
@@ -111,7 +111,7 @@ public class JobTests : GameTest
         Run(Farm);
         Run("tap Wages Manager", "tap RowBarn/OpenPageButton", "tap Row_0/Payment_0/PayButton_0");
         Assert.Equal(800f, Cash);
-        Assert.True(Staff("Jane").PaidForToday);
+        Assert.True(Host.Employee("Jane").PaidForToday);
         var due = At(BarnStaff + "/Row_0/Payment_0").GetComponentInChildren<Text>();
         Assert.Equal("Due: $0", due.text);
         Assert.Equal(0.46f, due.color.r);
@@ -134,7 +134,7 @@ public class JobTests : GameTest
         Run(Farm);
         Run("tap Wages Manager", "tap RowBarn/OpenPageButton", "tap Row_1/Payment_1/AutoPayWagesButton_1", "wait 0.1");
         Assert.Equal("AutoPay: ON", Texts(BarnStaff + "/Row_1")[3]);
-        Assert.Contains($"7_{Staff("John").GUID} = true", Settings);
+        Assert.Contains($"7_{Host.Employee("John").GUID} = true", Settings);
         Assert.Equal(700f, Cash);
         Assert.Equal("Due: $0", Texts(BarnStaff + "/Row_1")[2]);
     }
@@ -146,9 +146,9 @@ public class JobTests : GameTest
         Run("tap Wages Manager", "tap RowBarn/AutoPayWagesButton", "wait 0.1");
         var printed = Run("sleep 480");
         Assert.Contains("a new day begins", printed);
-        Assert.False(Staff("Jane").PaidForToday);
+        Assert.False(Host.Employee("Jane").PaidForToday);
         Run("wait 3");
-        Assert.True(Staff("Jane").PaidForToday && Staff("John").PaidForToday);
+        Assert.True(Host.Employee("Jane").PaidForToday && Host.Employee("John").PaidForToday);
         Assert.Equal(0f, Cash);
     }
 

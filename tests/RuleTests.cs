@@ -11,7 +11,7 @@ public class RuleTests : GameTest
         var printed = Run("cash 250", "tap Wages Manager", "tap Pay all wages", "tap RowBarn/PayWagesButton",
             "tap RowBarn/OpenPageButton", "tap Row_1/Payment_1/PayButton_1");
         Assert.Equal(250f, Cash);
-        Assert.False(Staff("Jane").PaidForToday || Staff("John").PaidForToday || Staff("Mia").PaidForToday);
+        Assert.False(Host.Employee("Jane").PaidForToday || Host.Employee("John").PaidForToday || Host.Employee("Mia").PaidForToday);
         Assert.Equal(3, Regex.Matches(printed, "\"ERROR\" \"Not enough money\"").Count);
 
         Run("cash 1000", "tap BACK", "tap Pay all wages");
@@ -48,9 +48,9 @@ public class RuleTests : GameTest
     {
         Run(Farm);
         Run("tap Wages Manager", "tap RowBarn/AutoPayWagesButton", "wait 0.1", "sleep 480", "wait 3");
-        Assert.True(Staff("Jane").PaidForToday);
+        Assert.True(Host.Employee("Jane").PaidForToday);
         Run("cash 1000", "sleep 480", "wait 3");
-        Assert.False(Staff("Jane").PaidForToday);
+        Assert.False(Host.Employee("Jane").PaidForToday);
         Assert.Equal(1000f, Cash);
     }
 
@@ -69,7 +69,7 @@ public class RuleTests : GameTest
         var printed = Run("check John");
         Assert.Contains("ENTRY: \"The lab is full\" (1 choices)", printed);
         Assert.Contains("FIX: \"Empty it\"", printed);
-        Assert.Equal("", Staff("John").WorkIssueDialogueTemplate.GetDialogueNodeByLabel("ENTRY").DialogueText);
+        Assert.Equal("", Host.Employee("John").WorkIssueDialogueTemplate.GetDialogueNodeByLabel("ENTRY").DialogueText);
     }
 
     [Fact]
@@ -92,6 +92,6 @@ public class RuleTests : GameTest
 
         Run("scene Main 7", "cash 1000", "property Barn", "hire Barn Botanist Jane Doe 200", "wait 9");
         Assert.Equal("Beds disabler: ON", Texts("WagesManagerApp/homepage/PayAllWages/BtnToggleBeds")[0]);
-        Assert.True(Staff("Jane").PaidForToday);
+        Assert.True(Host.Employee("Jane").PaidForToday);
     }
 }
