@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using HarmonyLib;
 using Tomlet;
@@ -27,6 +26,15 @@ namespace MelonLoader
         public virtual void OnInitializeMelon() { }
         public virtual void OnSceneWasInitialized(int buildIndex, string sceneName) { }
         public virtual void OnUpdate() { }
+    }
+
+    /// <summary>Names the mod of an assembly: the loader creates that type and loads no assembly without one.</summary>
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public sealed class MelonInfoAttribute : Attribute
+    {
+        public Type SystemType { get; }
+
+        public MelonInfoAttribute(Type type, string name, string version, string author) => SystemType = type;
     }
 
     public static class MelonLogger
@@ -123,8 +131,9 @@ namespace MelonLoader
     }
 
     /// <summary>
-    /// The loader's part. Loading a mod starts a new run: it creates the assembly's MelonMod, applies the
-    /// assembly's Harmony patches (once a process) and calls OnInitializeMelon.
+    /// The loader's part. Loading a mod starts a new run: it creates the MelonMod that the assembly's MelonInfo
+    /// names (an assembly without one loads nothing), applies the assembly's Harmony patches (once a process)
+    /// and calls OnInitializeMelon.
     /// </summary>
     public static class MelonHost
     {
@@ -135,7 +144,14 @@ namespace MelonLoader
         public static MelonMod LoadMod(Assembly assembly)
         {
             MelonCoroutines.StopAll();
-            mod = (MelonMod)Activator.CreateInstance(assembly.GetTypes().First(type => type.IsSubclassOf(typeof(MelonMod))));
+            var info = assembly.GetCustomAttribute<MelonInfoAttribute>();
+            if (info == null)
+            {
+                mod = null;
+                MelonLogger.Error(assembly.GetName().Name + " has no MelonInfo attribute; no mod loaded.");
+                return null;
+            }
+            mod = (MelonMod)Activator.CreateInstance(info.SystemType);
             if (patched.Add(assembly)) new Harmony(assembly.GetName().Name).PatchAll(assembly);
             mod.OnInitializeMelon();
             return mod;

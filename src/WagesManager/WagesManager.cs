@@ -13,6 +13,8 @@ using UnityEngine.Events;
 using Il2CppScheduleOne.Persistence;
 using CustomPhone;
 
+[assembly: MelonInfo(typeof(WagesManager.WagesManager), "WagesManager", "1.0.0", "WagesManager")]
+
 namespace WagesManager
 {
 	public class WagesManager : MelonMod
