@@ -65,7 +65,7 @@ namespace Il2CppScheduleOne
         }
 
         /// <summary>Makes the objects along the path under parent, and returns the last.</summary>
-        static GameObject Path(GameObject parent, string path)
+        internal static GameObject Path(GameObject parent, string path)
         {
             foreach (var name in path.Split('/'))
             {
@@ -176,17 +176,10 @@ namespace Il2CppScheduleOne.UI.Phone
 
         protected internal override void Awake()
         {
-            var icon = new GameObject(AppName);
-            icon.transform.parent = GameObject.Find("AppIcons").transform;
+            var icon = GameScenes.Path(GameObject.Find("AppIcons"), AppName);
             icon.AddComponent<Button>();
-            var label = new GameObject("Label");
-            label.transform.parent = icon.transform;
-            label.AddComponent<Text>().text = AppName;
-            var mask = new GameObject("Mask");
-            mask.transform.parent = icon.transform;
-            var image = new GameObject("Image");
-            image.transform.parent = mask.transform;
-            image.AddComponent<Image>();
+            GameScenes.Path(icon, "Label").AddComponent<Text>().text = AppName;
+            GameScenes.Path(icon, "Mask/Image").AddComponent<Image>();
         }
     }
 
