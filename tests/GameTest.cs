@@ -24,6 +24,9 @@ public abstract class GameTest : IDisposable
         "hire Barn Chemist John Smith 300", "hire MotelRoom Packager Mia Lee 150", "wait 9",
     };
 
+    /// <summary>The app's home page.</summary>
+    protected const string Home = "WagesManagerApp/homepage";
+
     readonly StringWriter output = new();
     readonly TextWriter console = Console.Out;
     readonly string previousFolder = Directory.GetCurrentDirectory();

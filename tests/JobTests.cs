@@ -7,7 +7,6 @@ using Xunit;
 /// <summary>One test a job of ../shared/jobs.md, in its order.</summary>
 public class JobTests : GameTest
 {
-    const string Home = "WagesManagerApp/homepage";
     const string BarnStaff = "WagesManagerApp/Barn/ScrollContainer/ScrollView/Viewport/Content";
 
     static string[] Icons

@@ -26,8 +26,8 @@ public class RuleTests : GameTest
     {
         Run(Farm);
         Run("tap Wages Manager", "tap RowBarn/OpenPageButton", "tap Row_0/Payment_0/PayButton_0", "tap BACK");
-        Assert.Equal("$300", Texts("WagesManagerApp/homepage/LocationRows/RowBarn")[1]);
-        Assert.Equal("Total wages for today: $450", Texts("WagesManagerApp/homepage/PayAllWages")[0]);
+        Assert.Equal("$300", Texts(Home + "/LocationRows/RowBarn")[1]);
+        Assert.Equal("Total wages for today: $450", Texts(Home + "/PayAllWages")[0]);
     }
 
     [Fact]
@@ -86,12 +86,12 @@ public class RuleTests : GameTest
         Run(Farm);
         Run("tap Wages Manager", "tap BtnToggleBeds", "tap RowBarn/AutoPayWagesButton");
         Run("scene Main 8", "property Barn", "hire Barn Botanist Jane Doe 200", "wait 6", "tap Wages Manager");
-        Assert.Equal("Beds disabler: OFF", Texts("WagesManagerApp/homepage/PayAllWages/BtnToggleBeds")[0]);
-        Assert.Equal("AutoPay: OFF", Texts("WagesManagerApp/homepage/LocationRows/RowBarn")[3]);
+        Assert.Equal("Beds disabler: OFF", Texts(Home + "/PayAllWages/BtnToggleBeds")[0]);
+        Assert.Equal("AutoPay: OFF", Texts(Home + "/LocationRows/RowBarn")[3]);
         Assert.Contains("I need a bed", Run("cash 500", "tap Pay all wages", "check Jane"));
 
         Run("scene Main 7", "cash 1000", "property Barn", "hire Barn Botanist Jane Doe 200", "wait 9");
-        Assert.Equal("Beds disabler: ON", Texts("WagesManagerApp/homepage/PayAllWages/BtnToggleBeds")[0]);
+        Assert.Equal("Beds disabler: ON", Texts(Home + "/PayAllWages/BtnToggleBeds")[0]);
         Assert.True(Host.Employee("Jane").PaidForToday);
     }
 }
