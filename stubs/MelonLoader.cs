@@ -72,6 +72,8 @@ namespace MelonLoader
                 if (routine.frame != Time.frameCount && Time.time >= routine.wakeAt) Advance(routine);
         }
 
+        public static void Stop(object routine) => routines.Remove((Routine)routine);
+
         internal static void StopAll() => routines.Clear();
     }
 

@@ -24,6 +24,7 @@ namespace WagesManager
 		private bool isInit = false;
 		private bool is_initializing = false;
 		private WagesManagerApp wages_app = null;
+		private object init_routine = null;
 
 		/// <summary>
 		/// Waits delay seconds before building the app. A failed Create is cleaned up, but
@@ -65,7 +66,7 @@ namespace WagesManager
 			}
 
 			// Initialize the app with a delay to prevent lag spike
-            MelonCoroutines.Start(this._wait_init(5));
+            this.init_routine = MelonCoroutines.Start(this._wait_init(5));
         }
 
 
@@ -98,6 +99,13 @@ namespace WagesManager
         {
 			// Exit callbacks from the previous scene are dropped on every scene load.
 			ExitEvents.callbacks.Clear();
+
+			// A wait started in the previous scene is stopped, so it builds no second app in this one.
+			if (this.init_routine != null)
+			{
+				MelonCoroutines.Stop(this.init_routine);
+				this.init_routine = null;
+			}
 
 			MelonLogger.Msg("Scene loaded: " + sceneName);
 			this.employee_mgr = null;
