@@ -13,21 +13,21 @@ public class EmployeePatches {
     [HarmonyPostfix]
     private static void Employee_CanWork(Employee __instance, ref bool __result) {
         // Both patches read these two settings for the current save. A missing seed counts as off.
-        bool allow_overtime = Config.disabled_beds.Value.GetValueOrDefault(Config.game_seed, false);
-        bool allows_weekend_overtime = Config.overtime_enabled.Value.GetValueOrDefault(Config.game_seed, false);
+        bool beds_disabled = Config.disabled_beds.Value.GetValueOrDefault(Config.game_seed, false);
+        bool overtime_enabled = Config.overtime_enabled.Value.GetValueOrDefault(Config.game_seed, false);
         // With either setting on, pay decides the result. End of day blocks work only while
         // overtime_enabled is off.
-        if (allow_overtime || allows_weekend_overtime) {
-            __result = __instance.PaidForToday && (allows_weekend_overtime || !NetworkSingleton<TimeManager>.Instance.IsEndOfDay);
+        if (beds_disabled || overtime_enabled) {
+            __result = __instance.PaidForToday && (overtime_enabled || !NetworkSingleton<TimeManager>.Instance.IsEndOfDay);
         }
     }
 
     [HarmonyPatch(nameof(Employee.GetWorkIssue))]
     [HarmonyPrefix]
     private static bool Employee_GetWorkIssue(Employee __instance, ref bool __result, ref DialogueContainer notWorkingReason) {
-        bool allow_overtime = Config.disabled_beds.Value.GetValueOrDefault(Config.game_seed, false);
-        bool allows_weekend_overtime = Config.overtime_enabled.Value.GetValueOrDefault(Config.game_seed, false);
-        if (!allow_overtime && !allows_weekend_overtime) return true;
+        bool beds_disabled = Config.disabled_beds.Value.GetValueOrDefault(Config.game_seed, false);
+        bool overtime_enabled = Config.overtime_enabled.Value.GetValueOrDefault(Config.game_seed, false);
+        if (!beds_disabled && !overtime_enabled) return true;
 
         if (!__instance.PaidForToday) {
             notWorkingReason = __instance.NotPaidDialogue;
