@@ -448,14 +448,14 @@ namespace WagesManager
 
       // AutoPayWagesButton
       var btnAutoPayWages = new GameObject($"AutoPayWagesButton_{idx}");
-      string apl_key = $"{Config.game_seed}_{employee.GUID}";
-      bool apl_autopay = Config.autopay_employees.Value.GetValueOrDefault(apl_key, false);
+      string autopay_key = $"{Config.game_seed}_{employee.GUID}";
+      bool autopay_on = Config.autopay_employees.Value.GetValueOrDefault(autopay_key, false);
       var btnAutoPayWagesButton = CreateButton(employee_buttons, btnAutoPayWages, new ButtonStyle
       {
-        backgroundColor = apl_autopay ? WagesManagerAppStyle.BUTTON_COLOR_GREEN : WagesManagerAppStyle.BUTTON_COLOR_RED,
+        backgroundColor = autopay_on ? WagesManagerAppStyle.BUTTON_COLOR_GREEN : WagesManagerAppStyle.BUTTON_COLOR_RED,
         btnSize = new Vector2(180f, 45f),
         btnPos = new Vector3(-190f, -58f, 0f),
-        btnText = apl_autopay ? "AutoPay: ON" : "AutoPay: OFF",
+        btnText = autopay_on ? "AutoPay: ON" : "AutoPay: OFF",
         fontSize = 25,
         textAnchor = TextAnchor.MiddleCenter,
         textColor = Color.white
@@ -664,14 +664,14 @@ namespace WagesManager
 
       // AutoPayWagesButton
       var btnAutoPayWages = new GameObject("AutoPayWagesButton");
-      string apl_key = Config.game_seed + "_" + name;
-      bool apl_autopay = Config.autopay_locations.Value.GetValueOrDefault(apl_key, false);
+      string autopay_key = Config.game_seed + "_" + name;
+      bool autopay_on = Config.autopay_locations.Value.GetValueOrDefault(autopay_key, false);
       var btnAutoPayWagesButton = CreateButton(game_object, btnAutoPayWages, new ButtonStyle
       {
-        backgroundColor = apl_autopay ? WagesManagerAppStyle.BUTTON_COLOR_GREEN : WagesManagerAppStyle.BUTTON_COLOR_RED,
+        backgroundColor = autopay_on ? WagesManagerAppStyle.BUTTON_COLOR_GREEN : WagesManagerAppStyle.BUTTON_COLOR_RED,
         btnSize = new Vector2(175f, 50f),
         btnPos = new Vector3(130f, 0f, 0f),
-        btnText = apl_autopay ? "AutoPay: ON" : "AutoPay: OFF",
+        btnText = autopay_on ? "AutoPay: ON" : "AutoPay: OFF",
         fontSize = 24,
         textAnchor = TextAnchor.MiddleCenter,
         textColor = Color.white
@@ -681,26 +681,26 @@ namespace WagesManager
       btnAutoPayWagesButton.onClick.AddListener((Action)(() =>
       {
         // Same toggle rule as the employee button: absent means off, and the first click adds
-        // true. apl_key was fixed when the row was built.
-        if (Config.autopay_locations.Value.ContainsKey(apl_key)) {
-          Config.autopay_locations.Value[apl_key] = !Config.autopay_locations.Value[apl_key];
+        // true. autopay_key was fixed when the row was built.
+        if (Config.autopay_locations.Value.ContainsKey(autopay_key)) {
+          Config.autopay_locations.Value[autopay_key] = !Config.autopay_locations.Value[autopay_key];
         } else {
-          Config.autopay_locations.Value.Add(apl_key, true);
+          Config.autopay_locations.Value.Add(autopay_key, true);
         }
         Config.mod_config.SaveToFile();
 
 
-        MelonLogger.Msg($"AutoPay for {name} is now {Config.autopay_locations.Value[apl_key]}.");
-        btnAutoPayWagesButton.GetComponent<Image>().color = Config.autopay_locations.Value[apl_key] ? WagesManagerAppStyle.BUTTON_COLOR_GREEN : WagesManagerAppStyle.BUTTON_COLOR_RED;
+        MelonLogger.Msg($"AutoPay for {name} is now {Config.autopay_locations.Value[autopay_key]}.");
+        btnAutoPayWagesButton.GetComponent<Image>().color = Config.autopay_locations.Value[autopay_key] ? WagesManagerAppStyle.BUTTON_COLOR_GREEN : WagesManagerAppStyle.BUTTON_COLOR_RED;
 
         // Pay wages if autopay is enabled
-        if (Config.autopay_locations.Value[apl_key]) {
+        if (Config.autopay_locations.Value[autopay_key]) {
           // Enabling runs auto-pay for everything flagged, at once.
           AutoPayWagesFeature(0);
         }
 
         // Update text
-        autopay_text.text = Config.autopay_locations.Value[apl_key] ? "AutoPay: ON" : "AutoPay: OFF";
+        autopay_text.text = Config.autopay_locations.Value[autopay_key] ? "AutoPay: ON" : "AutoPay: OFF";
       }));
 
 
