@@ -138,15 +138,14 @@ namespace CustomPhone
             MelonLogger.Msg("App icon label set!");
 
             MelonLogger.Msg("Setting app icon image...");
-            var img_icon = icon;
             // The 2x2 size is only a placeholder. LoadImage resizes the texture to the decoded
             // image, so the sprite rectangle below covers the full image.
             var texture_icon = new Texture2D(2, 2);
-            ImageConversion.LoadImage(texture_icon, img_icon);
+            ImageConversion.LoadImage(texture_icon, icon);
 
             var spriteIcon = Sprite.Create(
                 texture_icon,
-                new Rect(0f, 0f, (float)texture_icon.width, (float)texture_icon.height),
+                new Rect(0f, 0f, texture_icon.width, texture_icon.height),
                 new Vector2(0.5f, 0.5f)
             );
             var image_ref = app_icon.transform.FindChild("Mask").GetChild(0).GetComponent<Image>();
@@ -266,7 +265,7 @@ namespace CustomPhone
 
             var sprite = Sprite.Create(
                 texture_img,
-                new Rect(0f, 0f, (float)texture_img.width, (float)texture_img.height),
+                new Rect(0f, 0f, texture_img.width, texture_img.height),
                 new Vector2(0.5f, 0.5f)
             );
 
@@ -306,7 +305,7 @@ namespace CustomPhone
 
                 var sprite = Sprite.Create(
                     texture_img,
-                    new Rect(0f, 0f, (float)texture_img.width, (float)texture_img.height),
+                    new Rect(0f, 0f, texture_img.width, texture_img.height),
                     new Vector2(0.5f, 0.5f)
                 );
 

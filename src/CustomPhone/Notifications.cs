@@ -46,7 +46,7 @@ namespace CustomPhone
 
                         ICON_INFO = Sprite.Create(
                             texture,
-                            new Rect(0f, 0f, (float)texture.width, (float)texture.height),
+                            new Rect(0f, 0f, texture.width, texture.height),
                             new Vector2(0.5f, 0.5f)
                         );
                     }
@@ -60,7 +60,7 @@ namespace CustomPhone
 
                         ICON_ERROR = Sprite.Create(
                             texture,
-                            new Rect(0f, 0f, (float)texture.width, (float)texture.height),
+                            new Rect(0f, 0f, texture.width, texture.height),
                             new Vector2(0.5f, 0.5f)
                         );
                     }
@@ -74,7 +74,7 @@ namespace CustomPhone
 
                         ICON_BANK_TRANSFER_SUCCESS = Sprite.Create(
                             texture,
-                            new Rect(0f, 0f, (float)texture.width, (float)texture.height),
+                            new Rect(0f, 0f, texture.width, texture.height),
                             new Vector2(0.5f, 0.5f)
                         );
                     }

@@ -947,14 +947,14 @@ namespace WagesManager
 
 
       // Add listener
-      Il2CppSystem.Action<int> backup = (Il2CppSystem.Action<int>) TimeManager.onSleepEnd;
+      Il2CppSystem.Action<int> backup = TimeManager.onSleepEnd;
       // Starts at DateTime.MinValue so the first wake-up always passes the one-minute check. After
       // that, auto-pay runs at most once per real-time minute, even if onSleepEnd fires more than
       // once or this page is built again.
       DateTime last_update = DateTime.MinValue;
       // The handler that was on TimeManager.onSleepEnd is saved in backup and called first.
       // Without that call, assigning a new delegate would drop whatever was subscribed before.
-      TimeManager.onSleepEnd = (Il2CppSystem.Action<int>)(Action<int>)((int minsSlept) => {
+      TimeManager.onSleepEnd = (Action<int>)((int minsSlept) => {
 
         // Call the original method to ensure correct functionality
         backup.Invoke(minsSlept);
