@@ -353,11 +353,11 @@ namespace WagesManager
       game_object.transform.localPosition = new Vector3(0f, -idx * 200f, 0f);
       game_object.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
       var base_rect_transform = game_object.AddComponent<RectTransform>();
-      base_rect_transform.sizeDelta = new Vector2(650f, 200f);
+      base_rect_transform.sizeDelta = new Vector2(PHONE_SCREEN_SIZE.x, 200f);
 
       // Create background
       var base_background = CreateBackground(game_object, Vector2.zero, Vector3.zero, WagesManagerAppStyle.ROW_BACKGROUND_COLOR);
-      base_background.GetComponent<RectTransform>().sizeDelta = new Vector2(650f, 180f);
+      base_background.GetComponent<RectTransform>().sizeDelta = new Vector2(PHONE_SCREEN_SIZE.x, 180f);
 
 
 
@@ -569,7 +569,7 @@ namespace WagesManager
       game_object.transform.localPosition = Vector3.zero;
       game_object.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
       var basewrapper_rect_trans = game_object.AddComponent<RectTransform>();
-      basewrapper_rect_trans.sizeDelta = new Vector2(PHONE_SCREEN_SIZE.x, PHONE_SCREEN_SIZE.y);
+      basewrapper_rect_trans.sizeDelta = PHONE_SCREEN_SIZE;
 
       // Create title of page
       CreateText(game_object, new MyTextStyle
@@ -578,7 +578,7 @@ namespace WagesManager
         fontSize = 64,
         color = new Color(0.929412f, 0.580392f, 0.305882f),
         pos = new Vector3(0f, 530f, 0f),
-        size = new Vector2(650f, 100f),
+        size = new Vector2(PHONE_SCREEN_SIZE.x, 100f),
         textAnchor = TextAnchor.MiddleCenter,
         fontStyle = FontStyle.Bold
       });
@@ -586,7 +586,7 @@ namespace WagesManager
 
       // The scroll view must be stored before RefreshEmployeeRows runs, because that method looks
       // it up in locations_employees_scrolls by the same key.
-      locations_employees_scrolls[location] = CreateScrollView(game_object, new Vector2(650f, 1200f), new Vector3(0f, -64f, 0f));
+      locations_employees_scrolls[location] = CreateScrollView(game_object, PHONE_SCREEN_SIZE, new Vector3(0f, -64f, 0f));
       RefreshEmployeeRows(location);
 
 
@@ -737,7 +737,7 @@ namespace WagesManager
       game_object.transform.localPosition = Vector3.zero;
       game_object.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
       var basewrapper_rect_trans = game_object.AddComponent<RectTransform>();
-      basewrapper_rect_trans.sizeDelta = new Vector2(PHONE_SCREEN_SIZE.x, PHONE_SCREEN_SIZE.y);
+      basewrapper_rect_trans.sizeDelta = PHONE_SCREEN_SIZE;
 
 
       // ####################################
@@ -749,7 +749,7 @@ namespace WagesManager
         fontSize = 64,
         color = new Color(0.929412f, 0.580392f, 0.305882f),
         pos = new Vector3(0f, 530f, 0f),
-        size = new Vector2(650f, 100f),
+        size = new Vector2(PHONE_SCREEN_SIZE.x, 100f),
         textAnchor = TextAnchor.MiddleCenter,
         fontStyle = FontStyle.Bold
       });
@@ -1012,13 +1012,13 @@ namespace WagesManager
       app.transform.localPosition = Vector3.zero;
       app.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
       var app_rect_transform = app.AddComponent<RectTransform>();
-      app_rect_transform.sizeDelta = new Vector2(PHONE_SCREEN_SIZE.x, PHONE_SCREEN_SIZE.y);
+      app_rect_transform.sizeDelta = PHONE_SCREEN_SIZE;
 
 
 
       // Create background
       var app_background = CreateBackground(app, Vector2.zero, Vector3.zero, WagesManagerAppStyle.BACKGROUND_COLOR);
-      app_background.GetComponent<RectTransform>().sizeDelta = new Vector2(PHONE_SCREEN_SIZE.x, PHONE_SCREEN_SIZE.y);
+      app_background.GetComponent<RectTransform>().sizeDelta = PHONE_SCREEN_SIZE;
 
 
 
