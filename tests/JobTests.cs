@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using WagesManager;
 using Xunit;
 
-/// <summary>One test a job of ../shared/jobs.md, in its order.</summary>
+/// <summary>One test for each of the mod's jobs, from loading its settings to the phone library's widgets.</summary>
 public class JobTests : GameTest
 {
     const string BarnStaff = "WagesManagerApp/Barn/ScrollContainer/ScrollView/Viewport/Content";
